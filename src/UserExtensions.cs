@@ -349,8 +349,6 @@ public static class UserExtensions
         {
             if (principal.Identity is ClaimsIdentity claimsIdentity)
             {
-                // The language is read here but not used in choosing the display name.
-                var lang = UserLanguage(principal);
                 // 获取displayname claim
                 var claim = claimsIdentity.Claims.FirstOrDefault(f => f.Type == "http://schemas.sample.example/claims/displayname");
                 if (claim != null)
